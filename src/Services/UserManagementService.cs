@@ -282,6 +282,7 @@ namespace Ralsatra.GalteLin.Services
                 foundUser.IsApproved = true;
                 this.membershipWrapper.UpdateUser(foundUser);
                 foundUser.UnlockUser();
+                this.container.Resolve<IAuthenticationService>().ResetPassword(initialPassword, userName);
             }
             else
             {
