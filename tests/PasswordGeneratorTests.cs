@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using Ralsatra.GalteLin.Resources;
+using Ralsatra.GalteLin.Services;
+using Xunit;
+
+namespace Ralsatra.GalteLin.Tests
+{
+    public class PasswordGeneratorTests
+    {
+        private readonly TestHost host = new TestHost();
+
+        [Fact]
+        public void LockFilesGiveTheUserAndAPasswordAndUnlockFilesAreEncrypted()
+        {
+            IDataEncryptionService encryption = this.host.Resolve<IDataEncryptionService>();
+            IPasswordGenerator generator = this.host.Resolve<IPasswordGenerator>();
+            string lockFile = Path.GetTempFileName(), otherLockFile = Path.GetTempFileName(), unlockFile = Path.GetTempFileName();
+            File.WriteAllText(lockFile, encryption.EncryptData("jsmith"));
+            File.WriteAllText(otherLockFile, encryption.EncryptData("jsmith"));
+
+            string userName;
+            string password = generator.GeneratePasswordFromLockFile(lockFile, out userName);
+
+            Assert.Equal("jsmith", userName);
+            Assert.True(PasswordValidator.Validate(password, true));
+            Assert.Equal(password, generator.GeneratePasswordFromLockFile(lockFile));
+            Assert.NotEqual(password, generator.GeneratePasswordFromLockFile(otherLockFile));
+
+            generator.CreateUnlockFile("unlock jsmith", unlockFile);
+            Assert.Equal("unlock jsmith", encryption.DecryptData(File.ReadAllText(unlockFile)));
+
+            Assert.NotEqual(encryption.EncryptData("data"), encryption.EncryptData("data"));
+            Assert.Equal("data", encryption.DecryptData(encryption.EncryptData("data")));
+        }
+
+        [Fact]
+        public void CorruptedDataIsRejected()
+        {
+            IDataEncryptionService encryption = this.host.Resolve<IDataEncryptionService>();
+            string lockFile = Path.GetTempFileName();
+            File.WriteAllText(lockFile, "corrupted");
+
+            InvalidDataException e = Assert.Throws<InvalidDataException>(() => this.host.Resolve<IPasswordGenerator>().GeneratePasswordFromLockFile(lockFile));
+            Assert.Equal(ErrorMessages.GalteLin_UnLockFile_Corrupted, e.Message);
+
+            Assert.Throws<FormatException>(() => encryption.DecryptData("no ciphertext!"));
+            string tampered = Convert.ToBase64String(new byte[32]);
+            Assert.ThrowsAny<CryptographicException>(() => encryption.DecryptData(tampered));
+        }
+    }
+}
