@@ -1,8 +1,7 @@
-using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration.Provider;
 using System.Data.SqlClient;
-using System.Linq;
 using System.Runtime.Remoting;
 using System.Web.Security;
 using Ralsatra.GalteLin.Resources;
@@ -53,13 +52,13 @@ namespace Ralsatra.GalteLin.Tests
                 this.provider.Initialize("Unreachable", new NameValueCollection { { "connectionStringName", "Unreachable" } });
             }
 
-            public System.Collections.Generic.IEnumerable<string> GetAllRoles => this.provider.GetAllRoles();
+            public IEnumerable<string> GetAllRoles => this.provider.GetAllRoles();
 
             public void AddUserToRole(string userName, string role) => this.provider.AddUsersToRoles(new[] { userName }, new[] { role });
 
             public void RemoveUserFromRole(string userName, string role) => this.provider.RemoveUsersFromRoles(new[] { userName }, new[] { role });
 
-            public System.Collections.Generic.IEnumerable<string> GetRolesForUser(string userName) => this.provider.GetRolesForUser(userName);
+            public IEnumerable<string> GetRolesForUser(string userName) => this.provider.GetRolesForUser(userName);
         }
     }
 }

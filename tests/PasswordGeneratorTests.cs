@@ -16,7 +16,7 @@ namespace Ralsatra.GalteLin.Tests
         {
             IDataEncryptionService encryption = this.host.Resolve<IDataEncryptionService>();
             IPasswordGenerator generator = this.host.Resolve<IPasswordGenerator>();
-            string lockFile = Path.GetTempFileName(), otherLockFile = Path.GetTempFileName(), unlockFile = Path.GetTempFileName();
+            string lockFile = OutputFile("jsmith.lock"), otherLockFile = OutputFile("other.lock"), unlockFile = OutputFile("jsmith.unlock");
             File.WriteAllText(lockFile, encryption.EncryptData("jsmith"));
             File.WriteAllText(otherLockFile, encryption.EncryptData("jsmith"));
 
@@ -39,7 +39,7 @@ namespace Ralsatra.GalteLin.Tests
         public void CorruptedDataIsRejected()
         {
             IDataEncryptionService encryption = this.host.Resolve<IDataEncryptionService>();
-            string lockFile = Path.GetTempFileName();
+            string lockFile = OutputFile("corrupted.lock");
             File.WriteAllText(lockFile, "corrupted");
 
             InvalidDataException e = Assert.Throws<InvalidDataException>(() => this.host.Resolve<IPasswordGenerator>().GeneratePasswordFromLockFile(lockFile));
@@ -48,6 +48,11 @@ namespace Ralsatra.GalteLin.Tests
             Assert.Throws<FormatException>(() => encryption.DecryptData("no ciphertext!"));
             string tampered = Convert.ToBase64String(new byte[32]);
             Assert.ThrowsAny<CryptographicException>(() => encryption.DecryptData(tampered));
+        }
+
+        private static string OutputFile(string name)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
         }
     }
 }

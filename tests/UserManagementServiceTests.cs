@@ -56,8 +56,8 @@ namespace Ralsatra.GalteLin.Tests
             Roles.CreateRole("Admin");
             Roles.CreateRole("Auditor");
 
-            this.userManagement.AssignRole("jsmith", "Auditor");
             this.userManagement.SetRoles("jsmith", new[] { "User", "Admin" });
+            this.userManagement.AssignRole("jsmith", "Auditor");
             Assert.Equal(new[] { "Admin", "Auditor", "User" }, this.userManagement.GetRoles("jsmith").OrderBy(role => role));
 
             this.userManagement.UnassignRole("jsmith", "Auditor");
