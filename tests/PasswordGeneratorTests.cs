@@ -46,8 +46,8 @@ namespace Ralsatra.GalteLin.Tests
             Assert.Equal(ErrorMessages.GalteLin_UnLockFile_Corrupted, e.Message);
 
             Assert.Throws<FormatException>(() => encryption.DecryptData("no ciphertext!"));
-            string tampered = Convert.ToBase64String(new byte[32]);
-            Assert.ThrowsAny<CryptographicException>(() => encryption.DecryptData(tampered));
+            Assert.ThrowsAny<CryptographicException>(() => encryption.DecryptData(Convert.ToBase64String(new byte[17])));
+            Assert.ThrowsAny<CryptographicException>(() => encryption.DecryptData(Convert.ToBase64String(new byte[32])));
         }
 
         private static string OutputFile(string name)

@@ -48,6 +48,13 @@ namespace Ralsatra.GalteLin.Services
             using (Aes aes = Aes.Create())
             {
                 int ivLength = aes.BlockSize / 8;
+                if (data.Length < 2 * ivLength || data.Length % ivLength != 0)
+                {
+                    // Shorter than an initialization vector and one block, or not whole blocks: no
+                    // ciphertext. Mono's decryptor would throw an ArgumentException for it.
+                    throw new CryptographicException();
+                }
+
                 aes.Key = Key;
                 aes.IV = data.Take(ivLength).ToArray();
                 using (ICryptoTransform decryptor = aes.CreateDecryptor())
