@@ -47,6 +47,10 @@ namespace Ralsatra.GalteLin.Tests
         {
             Assert.Equal(AuthenticationStatus.ChangePasswordSuccessful, this.authentication.SetPassword(NewPassword, "jsmith").Status);
             Assert.Equal(AuthenticationStatus.Success, this.authentication.CheckCredentials(NewPassword, "jsmith").Status);
+
+            this.host.Resolve<IUserManagementService>().DeactivateUser("jsmith");
+            Assert.Equal(AuthenticationStatus.AccountDeactivated, this.authentication.SetPassword("Ef56&*ghUV", "jsmith").Status);
+            Assert.False(this.host.Resolve<IPasswordHistoryService>().IsPasswordAlreadyUsed("jsmith", "Ef56&*ghUV"));
         }
 
         [Fact]

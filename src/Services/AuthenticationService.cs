@@ -168,8 +168,9 @@ namespace Ralsatra.GalteLin.Services
 
             if (status == AuthenticationStatus.None)
             {
-                foundUser.ChangePassword(foundUser.ResetPassword(), newPassword);
-                status = this.CompletePasswordChange(newPassword, userName, passwordExpired);
+                status = foundUser.ChangePassword(foundUser.ResetPassword(), newPassword)
+                    ? this.CompletePasswordChange(newPassword, userName, passwordExpired)
+                    : (foundUser.IsApproved ? AuthenticationStatus.InvalidUserNameOrPassword : AuthenticationStatus.AccountDeactivated);
             }
 
             return new AuthenticationResult(status);
