@@ -63,6 +63,9 @@ namespace Ralsatra.GalteLin.Tests
             this.userManagement.UnassignRole("jsmith", "Auditor");
             Assert.Equal(new[] { "Admin", "User" }, this.userManagement.GetRoles("jsmith").OrderBy(role => role));
             Assert.Equal(new[] { "Admin", "Auditor", "User" }, this.userManagement.AllRoles.OrderBy(role => role));
+
+            this.userManagement.SetRoles("jsmith", new[] { "User", "Auditor" });
+            Assert.Equal(new[] { "Auditor", "User" }, this.userManagement.GetRoles("jsmith").OrderBy(role => role));
         }
 
         [Fact]

@@ -149,9 +149,11 @@ return true;
         private static string CreateSalt(int size)
         {
             // Generate a cryptographic random number.
-            RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
             byte[] buff = new byte[size];
-            rng.GetBytes(buff);
+            using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
+            {
+                rng.GetBytes(buff);
+            }
 
             // Return a base64 string.
             return Convert.ToBase64String(buff);
@@ -169,10 +171,12 @@ return true;
         {
             string saltAndPassword = password + salt;
 
-            HashAlgorithm algorithm = HashAlgorithm.Create(HashAlgorithmName);
-
-            byte[] bytes = Encoding.Unicode.GetBytes(saltAndPassword);
-            byte[] inArray = algorithm.ComputeHash(bytes);
+            byte[] inArray;
+            using (HashAlgorithm algorithm = HashAlgorithm.Create(HashAlgorithmName))
+            {
+                byte[] bytes = Encoding.Unicode.GetBytes(saltAndPassword);
+                inArray = algorithm.ComputeHash(bytes);
+            }
 
             string result = Convert.ToBase64String(inArray);
 

@@ -83,12 +83,13 @@ namespace Ralsatra.GalteLin.Services
                 return null;
             }
 
-            MD5 md5Hash = MD5.Create();
+            using (MD5 md5Hash = MD5.Create())
+            {
+                // Convert the input string to a byte array and compute the hash.
+                byte[] data = md5Hash.ComputeHash(Encoding.UTF8.GetBytes(input));
 
-            // Convert the input string to a byte array and compute the hash.
-            byte[] data = md5Hash.ComputeHash(Encoding.UTF8.GetBytes(input));
-
-            return Convert.ToBase64String(data);
+                return Convert.ToBase64String(data);
+            }
         }
 
         /// <summary>

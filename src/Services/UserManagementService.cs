@@ -231,7 +231,13 @@ namespace Ralsatra.GalteLin.Services
         /// <param name="roles">The roles.</param>
         public void SetRoles(string userName, IEnumerable<string> roles)
         {
-            foreach (string role in roles)
+            List<string> currentRoles = this.rolesWrapper.GetRolesForUser(userName).ToList();
+            foreach (string role in currentRoles.Except(roles))
+            {
+                this.rolesWrapper.RemoveUserFromRole(userName, role);
+            }
+
+            foreach (string role in roles.Except(currentRoles))
             {
                 this.rolesWrapper.AddUserToRole(userName, role);
             }
@@ -317,6 +323,11 @@ namespace Ralsatra.GalteLin.Services
         {
             MembershipUser foundUser = this.membershipWrapper.GetUser(userName);          
             
+            if (foundUser == null)
+            {
+                throw new ArgumentException(TechnicalMessages.UserMngtServ_CantFindUser, "userName");
+            }
+
             return foundUser.IsApproved;
         }
     }
