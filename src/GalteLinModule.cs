@@ -51,7 +51,7 @@ namespace Ralsatra.GalteLin
                 .Configure<Interception>()
                 .AddPolicy("MembershipPolicy")
                 .AddMatchingRule(new MatchingRule())
-                .AddCallHandler(new MembershipPersistenceExceptionCallHandler(_container.Resolve<Type>(ErrorMessages.GalteLin_RootPersistenceException, new ResolverOverride[] { })));
+                .AddCallHandler(new MembershipPersistenceExceptionCallHandler(_container.Resolve<Type>(ErrorMessages.GalteLin_RootPersistenceException)));
 
             RegisterMembershipBasedService<IMembershipWrapper, MembershipWrapper>();
             RegisterMembershipBasedService<IRolesWrapper, RolesWrapper>();
@@ -134,7 +134,7 @@ namespace Ralsatra.GalteLin
                         // Only these error numbers and severity class 20 or above, which SQL
                         // Server treats as fatal, are rewrapped. Any other exception passes
                         // through unchanged.
-                        if (exception.Number == 4060 || exception.Number == 17142 || Convert.ToInt32(exception.Class) >= 20)
+                        if (exception.Number == 4060 || exception.Number == 17142 || exception.Class >= 20)
                         {
                             // The exception type needs a constructor accepting the message and the
                             // original exception, or CreateInstance throws. The SqlException is

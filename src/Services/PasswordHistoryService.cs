@@ -178,9 +178,7 @@ return true;
                 inArray = algorithm.ComputeHash(bytes);
             }
 
-            string result = Convert.ToBase64String(inArray);
-
-            return result;
+            return Convert.ToBase64String(inArray);
         }
     }
 }

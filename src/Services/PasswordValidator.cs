@@ -35,9 +35,7 @@ using System.Text.RegularExpressions;
         /// <returns>True if valid, false otherwise.</returns>
         public static bool Validate(string password)
         {
-            bool result = new Regex(CLIAPasswordPattern).IsMatch(password);
-
-            return result;
+            return new Regex(CLIAPasswordPattern).IsMatch(password);
         }
 
         /// <summary>
