@@ -31,7 +31,7 @@ namespace Ralsatra.GalteLin.Services
         /// <summary>
         /// This field stores a profile base wrapper instance.
         /// </summary>
-        private readonly IProfileBaseWrapper profileBaseUtil;
+        private readonly IProfileBaseWrapper profileBaseWrapper;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="AuthenticationService"/> class.
@@ -42,7 +42,7 @@ namespace Ralsatra.GalteLin.Services
             this.container = container;
             this.membershipWrapper = this.container.Resolve<IMembershipWrapper>();
             this.rolesWrapper = this.container.Resolve<IRolesWrapper>();
-            this.profileBaseUtil = this.container.Resolve<IProfileBaseWrapper>();
+            this.profileBaseWrapper = this.container.Resolve<IProfileBaseWrapper>();
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Ralsatra.GalteLin.Services
                 return new AuthenticationResult(this.membershipWrapper.GetUser(userName).IsLockedOut ? AuthenticationStatus.PasswordWrongTooManyTimes : AuthenticationStatus.InvalidUserNameOrPassword);
             }
 
-            IProfileBaseWrapper profile = this.profileBaseUtil.Create(userName);
+            IProfileBaseWrapper profile = this.profileBaseWrapper.Create(userName);
             TimeSpan passwordExpirationRange = this.container.Resolve<ISecurityConfiguration>().PasswordExpirationRange;
 
             if ((bool)profile.GetPropertyValue(ProfileFields.PasswordExpired) || DateTime.Now - foundUser.LastPasswordChangedDate > passwordExpirationRange)
@@ -208,7 +208,7 @@ namespace Ralsatra.GalteLin.Services
         {
             this.container.Resolve<IPasswordHistoryService>().AddPasswordToHistory(userName, newPassword);
 
-            IProfileBaseWrapper profile = this.profileBaseUtil.Create(userName);
+            IProfileBaseWrapper profile = this.profileBaseWrapper.Create(userName);
             profile.SetPropertyValue(ProfileFields.PasswordExpired, passwordExpired);
             profile.Save();
 

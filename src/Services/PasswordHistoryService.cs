@@ -32,7 +32,7 @@ namespace Ralsatra.GalteLin.Services
         /// <summary>
         /// This field stores a profile base wrapper instance.
         /// </summary>
-        private readonly IProfileBaseWrapper profileBaseUtil;
+        private readonly IProfileBaseWrapper profileBaseWrapper;
 
         /// <summary>
         /// This field stores the History size value.
@@ -46,7 +46,7 @@ namespace Ralsatra.GalteLin.Services
         public PasswordHistoryService(IUnityContainer container)
         {
 this.membershipWrapper = container.Resolve<IMembershipWrapper>();
-this.profileBaseUtil = container.Resolve<IProfileBaseWrapper>();
+this.profileBaseWrapper = container.Resolve<IProfileBaseWrapper>();
                this.HistorySize = 10;
         }
 
@@ -80,15 +80,15 @@ MembershipUser foundUser = this.membershipWrapper.GetUser(userName);
             }                       
                            
 
-            IProfileBaseWrapper foundUserProfile = this.profileBaseUtil.Create(userName);            
+            IProfileBaseWrapper foundUserProfile = this.profileBaseWrapper.Create(userName);            
             PasswordHistory foundUserPasswordHistory = (PasswordHistory)foundUserProfile.GetPropertyValue(ProfileFields.PasswordHistory);
 
             // In case the new password already exists in the history repeated, delete the old entry
-foreach (EncryptedPassword password1 in foundUserPasswordHistory.Passwords)
+foreach (EncryptedPassword encryptedPassword in foundUserPasswordHistory.Passwords)
 {
-    if (password1.Password == CreatePasswordHash(password, password1.Salt))
+    if (encryptedPassword.Password == CreatePasswordHash(password, encryptedPassword.Salt))
     {
-        foundUserPasswordHistory.Passwords.Remove(password1);
+        foundUserPasswordHistory.Passwords.Remove(encryptedPassword);
         break;
     }
 }
@@ -127,7 +127,7 @@ foreach (EncryptedPassword password1 in foundUserPasswordHistory.Passwords)
                 throw new ArgumentException(TechnicalMessages.UserMngtServ_CantFindUser, userName);
             }
 
-            IProfileBaseWrapper foundUserProfile = this.profileBaseUtil.Create(userName);
+            IProfileBaseWrapper foundUserProfile = this.profileBaseWrapper.Create(userName);
             PasswordHistory foundUserPasswordHistory = (PasswordHistory)foundUserProfile.GetPropertyValue(ProfileFields.PasswordHistory);
 
     foreach (EncryptedPassword encryptedPassword in foundUserPasswordHistory.Passwords)

@@ -32,7 +32,7 @@ namespace Ralsatra.GalteLin.Services
         /// <summary>
         /// This field stores a profile base wrapper instance.
         /// </summary>
-        private readonly IProfileBaseWrapper profileBaseUtil;
+        private readonly IProfileBaseWrapper profileBaseWrapper;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="UserManagementService"/> class.
@@ -43,7 +43,7 @@ namespace Ralsatra.GalteLin.Services
             this.container = container;
             this.membershipWrapper = this.container.Resolve<IMembershipWrapper>();
             this.rolesWrapper = this.container.Resolve<IRolesWrapper>();
-            this.profileBaseUtil = this.container.Resolve<IProfileBaseWrapper>();
+            this.profileBaseWrapper = this.container.Resolve<IProfileBaseWrapper>();
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace Ralsatra.GalteLin.Services
             
             UserInfo user = new UserInfo(userName, foundUser.LastActivityDate, foundUser.IsApproved && !foundUser.IsLockedOut);                        
             
-            IProfileBaseWrapper profileBase = this.profileBaseUtil.Create(userName);
+            IProfileBaseWrapper profileBase = this.profileBaseWrapper.Create(userName);
             user.FirstName = profileBase.GetPropertyValue(ProfileFields.FirstName).ToString();
             user.LastName = profileBase.GetPropertyValue(ProfileFields.LastName).ToString();
             user.PasswordHistory = (PasswordHistory)profileBase.GetPropertyValue(ProfileFields.PasswordHistory);
@@ -185,7 +185,7 @@ namespace Ralsatra.GalteLin.Services
             }
             
             // Update the profile
-            IProfileBaseWrapper profile = this.profileBaseUtil.Create(userInformation.UserName);
+            IProfileBaseWrapper profile = this.profileBaseWrapper.Create(userInformation.UserName);
             profile.SetPropertyValue(ProfileFields.FirstName, userInformation.FirstName);
             profile.SetPropertyValue(ProfileFields.LastName, userInformation.LastName);
             profile.SetPropertyValue(ProfileFields.PasswordExpired, true);
@@ -201,7 +201,7 @@ namespace Ralsatra.GalteLin.Services
         public void UpdateAccount(UserInfo userInformation)
         {
             MembershipUser foundUser = this.membershipWrapper.GetUser(userInformation.UserName);
-            IProfileBaseWrapper profile = this.profileBaseUtil.Create(userInformation.UserName);
+            IProfileBaseWrapper profile = this.profileBaseWrapper.Create(userInformation.UserName);
 
             if (foundUser != null)
             {
@@ -309,7 +309,7 @@ namespace Ralsatra.GalteLin.Services
                 throw new ArgumentException(TechnicalMessages.UserMngtServ_CantFindUser, "userName");
             }
 
-            IProfileBaseWrapper profile = this.profileBaseUtil.Create(userName);
+            IProfileBaseWrapper profile = this.profileBaseWrapper.Create(userName);
             profile.SetPropertyValue(ProfileFields.PasswordExpired, true);
             profile.Save();
         }
